@@ -1,0 +1,6 @@
+public enum ScreenType
+{
+	FirstScreen,
+	SearchScreen,
+	ResultsScreen
+}

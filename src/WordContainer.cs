@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Text))]
+public class WordContainer : MonoBehaviour
+{
+	public void Init(string _word)
+	{
+		GetComponent<Text>().text = _word;
+	}
+
+	public void Repool()
+	{
+		Singleton<PoolManager>.Instance.Repool(this);
+	}
+}
