@@ -32,7 +32,7 @@ public class FillDatabaseFromTextAsset : MonoBehaviour
 					var line = lines[index + i];
 					line = line.TrimStart(new char[] { '\r', '\n' });
 					line = line.TrimEnd(new char[] { '\r', '\n' });
-					var obj = new hash_words(index + i, getHashForWord(line), line);
+					var obj = new hash_words(index + i + 1, getHashForWord(line), line);
 					words.Add(obj);
 				}
 			}
