@@ -14,12 +14,13 @@ public class UnityAds : Singleton<UnityAds>
     /// </summary>
     const string placementId = "rewardedVideo";
 
-    Action<ShowResult> callback;
-
     void Start()
     {
-        // Initialization always uses the Android ID; iOSGameID is serialized but not read.
+#if UNITY_IOS
+        Advertisement.Initialize(iOSGameID);
+#else
         Advertisement.Initialize(androidGameID);
+#endif
     }
 
     public bool IsAdReady()
@@ -29,17 +30,15 @@ public class UnityAds : Singleton<UnityAds>
 
     public void ShowRewardAd(Action<ShowResult> _onCompletion)
     {
-        callback = _onCompletion;
-
         ShowOptions options = new ShowOptions
         {
-            resultCallback = handleShowResult
+            resultCallback = (_result) => handleShowResult(_result, _onCompletion)
         };
 
         Advertisement.Show(placementId, options);
     }
 
-    void handleShowResult(ShowResult _result)
+    void handleShowResult(ShowResult _result, Action<ShowResult> _onCompletion)
     {
         if (_result == ShowResult.Finished)
         {
@@ -54,9 +53,7 @@ public class UnityAds : Singleton<UnityAds>
             Debug.LogError("Video failed to show");
         }
 
-        // Each call to ShowRewardAd overwrites the stored callback, so if a second ad is requested
-        // before the first reports back, only the latest caller receives a result.
-        // OnShowAdResultEvent is never raised here.
-        callback.Fire(_result);
+        OnShowAdResultEvent.Fire(_result);
+        _onCompletion.Fire(_result);
     }
 }
