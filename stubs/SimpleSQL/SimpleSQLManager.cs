@@ -18,7 +18,8 @@ namespace SimpleSQL
 		private void Start()
 		{
 			var isNew = !File.Exists(databaseFile);
-			connection = new SQLiteConnection(databaseFile);
+			// Serialized: LocalSQLManager's worker thread and LocalDB's main thread share it.
+			connection = new SQLiteConnection(databaseFile, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex);
 			if (isNew)
 			{
 				foreach (var statement in databaseSql.text.Split(';'))

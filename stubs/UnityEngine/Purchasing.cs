@@ -56,10 +56,10 @@ namespace UnityEngine.Purchasing
 
 	public interface IStoreListener
 	{
-		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
-		void OnPurchaseFailed(Product item, PurchaseFailureReason r);
-		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+		void OnInitialized(IStoreController _controller, IExtensionProvider _extensions);
+		void OnInitializeFailed(InitializationFailureReason _error);
+		void OnPurchaseFailed(Product _item, PurchaseFailureReason _reason);
+		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs _args);
 	}
 
 	public interface IStoreController
