@@ -43,18 +43,21 @@ public static class Program
 				shown = screen;
 			}
 			string typed;
-			if (Time.time >= nextLine && lines.TryTake(out typed))
+			if (Time.time >= nextLine)
 			{
-				if (typed.Trim() == "quit")
+				if (lines.TryTake(out typed))
+				{
+					if (typed.Trim() == "quit")
+					{
+						break;
+					}
+					Play(typed);
+					nextLine = Time.time + 0.5f;
+				}
+				else if (lines.IsCompleted)
 				{
 					break;
 				}
-				Play(typed);
-				nextLine = Time.time + 0.5f;
-			}
-			else if (Time.time >= nextLine && lines.IsCompleted)
-			{
-				break;
 			}
 			Thread.Sleep(16);
 		}
