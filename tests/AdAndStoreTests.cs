@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -21,7 +22,7 @@ public class AdAndStoreTests : SceneTest
 			var second = new List<ShowResult>();
 			Singleton<UnityAds>.Instance.ShowRewardAd(first.Add);
 			Singleton<UnityAds>.Instance.ShowRewardAd(second.Add);
-			runFrames(1);
+			PlayerLoop.RunFrame();
 			Assert.Equal(new[] { ShowResult.Finished }, first);
 			Assert.Equal(new[] { ShowResult.Finished }, second);
 			Assert.Equal(new[] { ShowResult.Finished, ShowResult.Finished, ShowResult.Finished }, raised);

@@ -52,14 +52,6 @@ public abstract class SceneTest : IDisposable
 		Assert.True(_condition());
 	}
 
-	protected void runFrames(int _count)
-	{
-		for (var i = 0; i < _count; i++)
-		{
-			PlayerLoop.RunFrame();
-		}
-	}
-
 	protected List<hash_words> dictionary()
 	{
 		var rows = new List<hash_words>();
