@@ -119,7 +119,7 @@ public class GameManager : MonoBehaviour
 			OnShowWarningEvent.Fire("Introduceți literele!");
 			return;
 		}
-		if (string.IsNullOrEmpty(countInputField.text))
+		if (!countInputField.text.TryIntParse().HasValue)
 		{
 			OnShowWarningEvent.Fire("Introduceți lungimea cuvântului căutat!");
 			return;

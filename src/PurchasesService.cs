@@ -79,8 +79,8 @@ public class PurchasesService : Singleton<PurchasesService>, IStoreListener
 			return;
 		}
 		Product product = storeController.products.WithID(productId);
-		storeController.InitiatePurchase(product);
 		PurchaseInProgress = true;
+		storeController.InitiatePurchase(product);
 	}
 
 	public void PurchaseProd()

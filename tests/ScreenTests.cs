@@ -21,8 +21,8 @@ public class ScreenTests : SceneTest
 		start();
 		waitForFill();
 		play("search", "go");
-		play("letters CARTE", "go");
-		Assert.Equal(new[] { "Introduceți literele!", "Introduceți lungimea cuvântului căutat!" }, warnings);
+		play("letters CARTE", "go", "length -", "go");
+		Assert.Equal(new[] { "Introduceți literele!", "Introduceți lungimea cuvântului căutat!", "Introduceți lungimea cuvântului căutat!" }, warnings);
 		Assert.Equal(20, PlayerPrefs.GetInt("RemainingSearches", 20));
 		play("length 3", "go");
 		runUntil(() => shownWords().Any());
