@@ -49,7 +49,7 @@ public class FillDatabaseFromTextAsset : MonoBehaviour
 
 	private void writeHashWords(List<hash_words> _words, Action _onCompletion)
 	{
-		Singleton<LocalSQLManager>.Instance.UpdateDBList<hash_words>(_words, (success) =>
+		LocalSQLManager.Instance.UpdateDBList<hash_words>(_words, (success) =>
 			{
 				if (!success)
 				{

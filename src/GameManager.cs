@@ -69,9 +69,9 @@ public class GameManager : MonoBehaviour
 
 	public void ViewAdsButtonPressed()
 	{
-		if (Singleton<UnityAds>.Instance.IsAdReady())
+		if (UnityAds.Instance.IsAdReady())
 		{
-			Singleton<UnityAds>.Instance.ShowRewardAd((_result) =>
+			UnityAds.Instance.ShowRewardAd((_result) =>
 				{
 					switch (_result)
 					{
@@ -133,7 +133,7 @@ public class GameManager : MonoBehaviour
 
 		var count = countInputField.text.TryIntParse().Value;
 		count = Mathf.Clamp(count, 2, lettersInputField.text.Length);
-		Singleton<BacktrackingManager>.Instance.GenerateSolutions(wordHash, count, (result) =>
+		BacktrackingManager.Instance.GenerateSolutions(wordHash, count, (result) =>
 			{
 				Debug.Log("Start: " + Time.time);
 				result = removeDuplicates(result);
@@ -167,7 +167,7 @@ public class GameManager : MonoBehaviour
 		var query = string.Format("SELECT * FROM hash_words WHERE hash IN ({0}) ORDER BY word COLLATE NOCASE ASC", createQuery(_words));
 		args.Add("sql", query);
 		args.Add("params", createQueryParameters(_words));
-		Singleton<LocalSQLManager>.Instance.QueryDB<hash_words>(args, (success, result) =>
+		LocalSQLManager.Instance.QueryDB<hash_words>(args, (success, result) =>
 			{
 				if (!success)
 				{
@@ -231,7 +231,7 @@ public class GameManager : MonoBehaviour
 
 	private void addNewWord(string _word)
 	{
-		var newWordContainer = (WordContainer)Singleton<PoolManager>.Instance.GetObjectOfType(typeof(WordContainer), string.Empty);
+		var newWordContainer = (WordContainer)PoolManager.Instance.GetObjectOfType(typeof(WordContainer), string.Empty);
 		newWordContainer.Init(_word);
 		newWordContainer.transform.SetParent(containerTransform);
 		newWordContainer.transform.localScale = Vector3.one;

@@ -11,6 +11,6 @@ public class WordContainer : MonoBehaviour
 
 	public void Repool()
 	{
-		Singleton<PoolManager>.Instance.Repool(this);
+		PoolManager.Instance.Repool(this);
 	}
 }

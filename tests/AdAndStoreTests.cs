@@ -20,8 +20,8 @@ public class AdAndStoreTests : SceneTest
 			Assert.Contains("== FirstScreen\nCăutări rămase: 30\n", Program.Screen());
 			var first = new List<ShowResult>();
 			var second = new List<ShowResult>();
-			Singleton<UnityAds>.Instance.ShowRewardAd(first.Add);
-			Singleton<UnityAds>.Instance.ShowRewardAd(second.Add);
+			UnityAds.Instance.ShowRewardAd(first.Add);
+			UnityAds.Instance.ShowRewardAd(second.Add);
 			PlayerLoop.RunFrame();
 			Assert.Equal(new[] { ShowResult.Finished }, first);
 			Assert.Equal(new[] { ShowResult.Finished }, second);

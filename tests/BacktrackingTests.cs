@@ -7,7 +7,7 @@ public class BacktrackingTests : SceneTest
 	public void CombinationsKeepTheLettersInOrderForOneLengthOrARange()
 	{
 		List<string> result = null;
-		var backtracking = Singleton<BacktrackingManager>.Instance;
+		var backtracking = BacktrackingManager.Instance;
 		backtracking.GenerateSolutions("abcd", 2, (_solutions) => result = _solutions);
 		Assert.Equal(new[] { "ab", "ac", "ad", "bc", "bd", "cd" }, result);
 		backtracking.GenerateSolutions("abc", 1, 3, (_solutions) => result = _solutions);

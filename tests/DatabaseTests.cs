@@ -10,7 +10,7 @@ public class DatabaseTests : SceneTest
 	{
 		start();
 		waitForFill();
-		Singleton<LocalDB>.Instance.UpdateDB(new hash_words(1, "x", "x"), (_success) => Assert.True(_success));
+		LocalDB.Instance.UpdateDB(new hash_words(1, "x", "x"), (_success) => Assert.True(_success));
 		restart();
 		waitForFill();
 	}
@@ -28,7 +28,7 @@ public class DatabaseTests : SceneTest
 				threads.Add(Environment.CurrentManagedThreadId);
 				answers.Add(_success);
 			};
-		var manager = Singleton<LocalSQLManager>.Instance;
+		var manager = LocalSQLManager.Instance;
 		manager.IsTableEmpty(new new_words(), answer);
 		manager.InsertDBList(new List<new_words> { new new_words("acr", "arc"), new new_words("acr", "car") }, answer);
 		manager.IsTableEmpty(new new_words(), answer);
@@ -50,7 +50,7 @@ public class DatabaseTests : SceneTest
 	public void DirectCallsInsertUpdateElseInsertDeleteAndQuery()
 	{
 		start();
-		var db = Singleton<LocalDB>.Instance;
+		var db = LocalDB.Instance;
 		var answers = new List<bool>();
 		List<words> rows = null;
 		db.InsertDB(new words { word = "arc" }, answers.Add);

@@ -55,7 +55,7 @@ public abstract class SceneTest : IDisposable
 	protected List<hash_words> dictionary()
 	{
 		var rows = new List<hash_words>();
-		Singleton<LocalDB>.Instance.QueryDB<hash_words>(sql("SELECT * FROM hash_words ORDER BY id"), (_success, _rows) => rows = _rows);
+		LocalDB.Instance.QueryDB<hash_words>(sql("SELECT * FROM hash_words ORDER BY id"), (_success, _rows) => rows = _rows);
 		return rows;
 	}
 
