@@ -37,17 +37,14 @@ public class LocalSQLManager : Singleton<LocalSQLManager>, ILocalDBMultiThreadin
 
 	private IEnumerator runnerManager()
 	{
-		var i = 0;
 		while (true)
 		{
 			yield return Yielders.Get(0.1f);
 			if (!pt.isRunning && queuedTasks.Count > 0)
 			{
-				i = 0;
 				while (queuedTasks.Count > 0)
 				{
 					st.Add(queuedTasks.Dequeue());
-					i++;
 				}
 				pt.Add(st);
 				runner.StartCoroutine(pt.GetEnumerator());
